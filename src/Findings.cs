@@ -18,6 +18,7 @@ namespace Sitecore.DMS.Tools.Optimization
     private readonly long? m_Entries;
     private readonly long? m_Affected;
     private readonly long? m_Fixable;
+    private string m_Message;
 
     public bool IsApplicable
     {
@@ -83,6 +84,21 @@ namespace Sitecore.DMS.Tools.Optimization
       get
       {
         return this.m_Fixable;
+      }
+    }
+
+    /// <summary>
+    /// Gets a text that the issue sets after analysis, or null.
+    /// </summary>
+    public string Message
+    {
+      get
+      {
+        return this.m_Message;
+      }
+      internal set
+      {
+        this.m_Message = value;
       }
     }
 
