@@ -28,7 +28,7 @@ namespace Optimization.Tests
     {
       using (var db = new StandInDatabase())
       {
-        db.Execute(string.Join(";", Enumerable.Range(1, 70).Select(n => "INSERT INTO Visits (VisitId, VisitorId) VALUES (" + Id(n) + ", " + Id(1000) + ")")));
+        db.Execute(string.Join(";", Enumerable.Range(1, 70).Select(n => "INSERT INTO Visits (VisitId, VisitorId) VALUES (#" + n + ", #1000)")));
         var issue = Issue<PhantomVisitsIssue>(Platform.MicrosftSqlServer);
         var events = new List<string>();
         issue.Progress += (sender, e) => events.Add(e.Status + " " + e.Completed + "/" + e.Maximum);
@@ -50,7 +50,7 @@ namespace Optimization.Tests
     {
       using (var db = new StandInDatabase())
       {
-        db.Execute("INSERT INTO Visits (VisitId, VisitorId) VALUES (" + Id(1) + ", " + Id(1000) + ")");
+        db.Execute("INSERT INTO Visits (VisitId, VisitorId) VALUES (#1, #1000)");
         db.Execute("CREATE SEQUENCE Attempts; CREATE FUNCTION Fail() RETURNS trigger AS $$ BEGIN"
           + " IF nextval('Attempts') = 1 THEN RAISE EXCEPTION 'failed' USING ERRCODE = '" + sqlState + "'; END IF;"
           + " RETURN NULL; END $$ LANGUAGE plpgsql;"
@@ -74,15 +74,12 @@ namespace Optimization.Tests
     {
       using (var db = new StandInDatabase())
       {
-        db.Execute("INSERT INTO Visitors (VisitorId) VALUES (" + Id(1) + ");"
-          + "INSERT INTO Visits (VisitId, VisitorId) VALUES (" + Id(11) + ", " + Id(1) + "), (" + Id(12) + ", " + Id(2) + "), (" + Id(13) + ", NULL)");
-        var issue = Issue<PhantomVisitsIssue>(platform);
+        db.Execute("INSERT INTO Visitors (VisitorId) VALUES (#1);"
+          + "INSERT INTO Visits (VisitId, VisitorId) VALUES (#11, #1), (#12, #2), (#13, NULL)");
 
-        Assert.Equal("3 entries inspected, 2 errors found (66.67%), 2 entries can be fixed.", issue.Analyse(db.Context).ToString());
-        Assert.Equal(2L, issue.Fix(db.Context));
-
-        Assert.Equal("1 entries inspected, no errors found.", issue.Analyse(db.Context).ToString());
-        Assert.Equal(Id(11).Trim('\''), db.Scalar("SELECT VisitId FROM Visits").ToString());
+        db.AnalyseFixAnalyse(Issue<PhantomVisitsIssue>(platform),
+          "3 entries inspected, 2 errors found (66.67%), 2 entries can be fixed.", 2, "1 entries inspected, no errors found.");
+        Assert.Equal("11", db.Rows("SELECT VisitId FROM Visits"));
       }
     }
   }

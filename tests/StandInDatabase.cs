@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Analytics.StandIn;
 using Npgsql;
 using Sitecore.DMS.Tools.Optimization;
 using Sitecore.DMS.Tools.Optimization.Database;
+using Xunit;
 
 namespace Optimization.Tests
 {
@@ -38,14 +41,6 @@ namespace Optimization.Tests
     public DataContext Context { get; private set; }
 
     /// <summary>
-    /// The text of id number n, as a SQL literal.
-    /// </summary>
-    public static string Id(int n)
-    {
-      return string.Format("'00000000-0000-0000-0000-{0:D12}'", n);
-    }
-
-    /// <summary>
     /// The issue of type T in the factory's list for the platform.
     /// </summary>
     public static T Issue<T>(Platform platform) where T : IIssue
@@ -53,14 +48,50 @@ namespace Optimization.Tests
       return IssueFactory.Create(platform).OfType<T>().Single();
     }
 
+    /// <summary>
+    /// Runs SQL in which #n stands for the id number n.
+    /// </summary>
     public void Execute(string sql)
     {
+      sql = Regex.Replace(sql, @"#(\d+)", match => string.Format("'00000000-0000-0000-0000-{0:D12}'", long.Parse(match.Groups[1].Value)));
       using (var connection = new NpgsqlConnection(ConnectionString))
       {
         connection.Open();
         using (var command = new NpgsqlCommand(sql, connection))
           command.ExecuteNonQuery();
       }
+    }
+
+    /// <summary>
+    /// The rows of a query as text: rows apart by ";", columns by ",", ids by their number.
+    /// </summary>
+    public string Rows(string sql)
+    {
+      var rows = new List<string>();
+      using (var connection = new NpgsqlConnection(ConnectionString))
+      {
+        connection.Open();
+        using (var command = new NpgsqlCommand(sql, connection))
+        using (var reader = command.ExecuteReader())
+        {
+          while (reader.Read())
+          {
+            rows.Add(string.Join(",", Enumerable.Range(0, reader.FieldCount).Select(i =>
+              reader.IsDBNull(i) ? "null" : reader.GetValue(i) is Guid id ? long.Parse(id.ToString().Substring(24)).ToString() : reader.GetValue(i).ToString())));
+          }
+        }
+      }
+      return string.Join(";", rows);
+    }
+
+    /// <summary>
+    /// Analyses the issue, fixes it and analyses it again, checking each result.
+    /// </summary>
+    public void AnalyseFixAnalyse(IIssue issue, string before, long rows, string after)
+    {
+      Assert.Equal(before, issue.Analyse(Context).ToString());
+      Assert.Equal(rows, issue.Fix(Context));
+      Assert.Equal(after, issue.Analyse(Context).ToString());
     }
 
     public object Scalar(string sql)
