@@ -38,6 +38,7 @@ namespace Sitecore.DMS.Tools.Optimization
             new SqlVisitorsWithNoVisitsIssue(),
             new SqlMissingItemUrlIssue(),
             new SqlMissingVisitLanguageIssue(),
+            new SqlNotifyAboutCustomVisitLanguagesIssue(),
             new SqlIncorrectVisitIndexIssue(),
             new SqlIncorrectPageIndexIssue(),
             new SqlIncorrectVisitorVisitCountIssue(),

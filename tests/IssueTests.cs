@@ -18,7 +18,7 @@ namespace Optimization.Tests
     [Fact]
     public void FactoryListsEachPlatformsIssuesAndRefusesAnotherPlatform()
     {
-      Assert.Equal(14, IssueFactory.Create(Platform.MicrosftSqlServer).Select(issue => issue.GetType()).Distinct().Count());
+      Assert.Equal(15, IssueFactory.Create(Platform.MicrosftSqlServer).Select(issue => issue.GetType()).Distinct().Count());
       Assert.Equal(8, IssueFactory.Create(Platform.OracleDatabaseServer).Select(issue => issue.GetType()).Distinct().Count());
       Assert.Throws<NotSupportedException>(() => IssueFactory.Create((Platform)2));
     }

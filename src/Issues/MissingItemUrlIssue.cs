@@ -86,8 +86,8 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
     protected override long OnProcessBatch(IDbConnection connection, IDbTransaction transaction)
     {
       long processed = 0;
-      // Each batch reruns the whole process script without a batch size parameter, so the script
-      // must limit the rows it touches.
+      // The process script sets the Url of every fixable item in one statement, so one pass does
+      // all the work.
       using (var command = DataContext.CreateCommand(connection, transaction, MissingItemUrlResources.SQL_PROCESS, CommandType.Text))
       {
         processed = command.ExecuteNonQuery();
@@ -152,10 +152,15 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
     protected override long OnProcessBatch(IDbConnection connection, IDbTransaction transaction)
     {
       long processed = 0;
-      // Unlike the SQL variant, a zero row count is returned as is, with no -1 end signal.
       using (var command = DataContext.CreateCommand(connection, transaction, MissingItemUrlResources.ORA_PROCESS, CommandType.Text))
       {
         processed = command.ExecuteNonQuery();
+      }
+
+      if (processed == 0)
+      {
+        // nothing was optimized, we are done.
+        return -1;
       }
 
       return processed;
