@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Npgsql;
 using Sitecore.DMS.Tools.Optimization;
-using Sitecore.DMS.Tools.Optimization.Database;
 using Sitecore.DMS.Tools.Optimization.Issues;
 using Xunit;
 using static Optimization.Tests.StandInDatabase;
