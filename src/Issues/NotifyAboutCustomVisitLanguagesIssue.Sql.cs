@@ -65,7 +65,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
         {
             using (var command = DataContext.CreateCommand(connection, this.CheckIndexSql("Visits", "Language"), CommandType.Text))
             {
-                var reader = command.ExecuteReader();
+                using var reader = command.ExecuteReader();
                 if (!reader.Read())
                 {
                     throw new Exception(
@@ -86,7 +86,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
         /// </summary>
         protected override Findings OnAnalyse(DataContext context)
         {
-            var connection = context.CreateConnection();
+            using var connection = context.CreateConnection();
             this.Initialize(connection);
             var findings = base.OnAnalyse(context);
             // Affected rows that are not fixable have codes with no mapping, so only then are
@@ -153,7 +153,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
             var sql = string.Format(NotifyAboutCustomVisitLanguagesResources.SQL_GET_BROKEN_LANGUAGES, cultures, mapping);
             using (var command = DataContext.CreateCommand(connection, sql, CommandType.Text))
             {
-                var reader = command.ExecuteReader();
+                using var reader = command.ExecuteReader();
                 while (reader.Read())
                 {
                     brokenLanguages.Add(reader[0].ToString());
