@@ -100,7 +100,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to DELETE FROM {0}PageViewDurationIssueTodo WHERE VisitPageId IN (SELECT VisitPageId FROM {0}PageViewDurationIssueTodo WHERE ROWNUM &lt;= :batch).
+        ///   Looks up a localized string similar to DROP TABLE IF EXISTS NegativeDurationTodo.
         /// </summary>
         internal static string ORA_DROP_TODO_TABLE {
             get {
