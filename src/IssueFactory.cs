@@ -3,10 +3,6 @@ using Sitecore.DMS.Tools.Optimization.Issues;
 
 namespace Sitecore.DMS.Tools.Optimization
 {
-  #region Using Directives
-
-  #endregion
-
   #region IssueFactory
 
   /// <summary>

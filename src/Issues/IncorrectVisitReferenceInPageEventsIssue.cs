@@ -3,10 +3,6 @@ using Sitecore.DMS.Tools.Optimization.Database;
 
 namespace Sitecore.DMS.Tools.Optimization.Issues
 {
-  #region Using Directives
-
-  #endregion
-
   #region IncorrectVisitReferenceInPageEventsIssue
 
   /// <summary>

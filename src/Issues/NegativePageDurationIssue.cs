@@ -3,10 +3,6 @@ using System.Data;
 
 namespace Sitecore.DMS.Tools.Optimization.Issues
 {
-  #region Using Directives
-
-  #endregion
-
   #region NegativePageDurationIssue
 
   /// <summary>
