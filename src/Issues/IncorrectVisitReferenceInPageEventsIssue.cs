@@ -10,7 +10,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
   /// </summary>
   internal abstract class IncorrectVisitReferenceInPageEventsIssue : Issue
   {
-    #region Fields
+    #region Methods
 
     /// <summary>
     /// On issue getting name.
@@ -47,7 +47,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
   /// </summary>
   internal class SqlIncorrectVisitReferenceInPageEventsIssue : IncorrectVisitReferenceInPageEventsIssue
   {
-    #region Fields
+    #region Properties
 
     /// <summary>
     /// Search query string.
@@ -123,7 +123,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
   /// </summary>
   internal class OraIncorrectVisitReferenceInPageEventsIssue : IncorrectVisitReferenceInPageEventsIssue
   {
-    #region Fields
+    #region Properties
 
     /// <summary>
     /// Search query string.

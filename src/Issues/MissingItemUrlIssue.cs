@@ -10,7 +10,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
   /// </summary>
   internal abstract class MissingItemUrlIssue : Issue
   {
-    #region Fields
+    #region Methods
 
     /// <summary>
     /// On issue getting name.
@@ -46,7 +46,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
   /// </summary>
   internal class SqlMissingItemUrlIssue : MissingItemUrlIssue
   {
-    #region Methods
+    #region Properties
 
     /// <summary>
     /// Search query string.
@@ -112,7 +112,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
   /// </summary>
   internal class OraMissingItemUrlIssue : MissingItemUrlIssue
   {
-    #region Methods
+    #region Properties
 
     /// <summary>
     /// Search query string.

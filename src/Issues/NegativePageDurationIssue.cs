@@ -10,7 +10,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
   /// </summary>
   internal abstract class NegativePageDurationIssue :Issue
   {
-    #region Fields
+    #region Methods
 
     /// <summary>
     /// On issue getting name.
