@@ -27,10 +27,9 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
                 var supportedCultures = LegacyCultures;
                 // Empty when there is no mapping, otherwise starts with a comma so it can be
                 // appended to a values list in the resource SQL.
-                var provider = LanguageMapToFixString;
-                var sql = string.Format(
-                    NotifyAboutCustomVisitLanguagesResources.SQL_ANALYSE, supportedCultures, provider);
-                return sql;
+                var mapping = LanguageMapToFixString;
+                return string.Format(
+                    NotifyAboutCustomVisitLanguagesResources.SQL_ANALYSE, supportedCultures, mapping);
             }
         }
 
@@ -38,15 +37,15 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
         {
             get
             {
-                var provider = string.Empty;
+                var mapping = string.Empty;
                 if (LanguageMapToFix.Count > 0)
                 {
-                    provider = ",";
-                    provider += string.Join(",", LanguageMapToFix
+                    mapping = ",";
+                    mapping += string.Join(",", LanguageMapToFix
                         .Select(i => string.Format("('{0}', '{1}')", EscapeSqlLiteral(i.Key), EscapeSqlLiteral(i.Value))).ToArray());
                 }
 
-                return provider;
+                return mapping;
             }
         }
 
