@@ -80,8 +80,7 @@ namespace Sitecore.DMS.Tools.Optimization
       if (context == null)
         throw new ArgumentNullException("context");
 
-      long rows = OnFix(context);
-      return rows;
+      return OnFix(context);
     }
 
     protected abstract string OnGetName();

@@ -26,11 +26,9 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
                 var section = ConfigurationManager.GetSection("LanguagesMap") as LanguagesMapSection;
                 foreach (LanguageElement language in section.LanguagesMap)
                 {
-                    var key = language.Name;
-                    var value = language.Value;
                     // Add throws on a duplicate name, which the catch swallows, so entries after
                     // it are not loaded.
-                    LanguageMapToFix.Add(key, value);
+                    LanguageMapToFix.Add(language.Name, language.Value);
                 }
             }
             catch (System.Exception)
