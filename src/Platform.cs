@@ -6,7 +6,7 @@ namespace Sitecore.DMS.Tools.Optimization
   public enum Platform
   {
     /// <summary>
-    /// Indicates Microst Sql Server.
+    /// Indicates Microsoft SQL Server.
     /// </summary>
     MicrosftSqlServer,
 

@@ -83,7 +83,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
   }
 
   /// <summary>
-  /// The finding visiters without languages issue for Oracle.
+  /// The finding visits without languages issue for Oracle.
   /// </summary>
   internal class OraMissingVisitLanguageIssue : MissingVisitLanguageIssue
   {

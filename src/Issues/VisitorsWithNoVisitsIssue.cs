@@ -4,7 +4,7 @@ using Sitecore.DMS.Tools.Optimization.Database;
 namespace Sitecore.DMS.Tools.Optimization.Issues
 {
   /// <summary>
-  /// The finding visiters without visits issue.
+  /// The finding visitors without visits issue.
   /// </summary>
   internal abstract class VisitorsWithNoVisitsIssue : Issue
   {
@@ -26,7 +26,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
   }
 
   /// <summary>
-  /// The finding visiters without visits issue for SQL.
+  /// The finding visitors without visits issue for SQL.
   /// </summary>
   internal class SqlVisitorsWithNoVisitsIssue : VisitorsWithNoVisitsIssue
   {
@@ -83,7 +83,7 @@ namespace Sitecore.DMS.Tools.Optimization.Issues
   }
 
   /// <summary>
-  /// The finding visiters without visits issue for Oracle.
+  /// The finding visitors without visits issue for Oracle.
   /// </summary>
   internal class OraVisitorsWithNoVisitsIssue : VisitorsWithNoVisitsIssue
   {
